@@ -7,7 +7,8 @@ using System.Linq;
 
 namespace AppServer
 {
-    [System.ServiceModel.ServiceBehavior(InstanceContextMode = System.ServiceModel.InstanceContextMode.PerSession)]
+    // Mono passes a FaultException's message to the client only with IncludeExceptionDetailInFaults.
+    [System.ServiceModel.ServiceBehavior(InstanceContextMode = System.ServiceModel.InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class AppServerService : ComServiceBridge.ServiceReference.IAppServerService
     {
         private static string user;
