@@ -39,12 +39,18 @@ namespace ComServiceBridge
 
         /// <summary>
         /// The arguments are kept so that InicializaServer can build an equivalent channel later.
-        /// Each call replaces the channel field without closing the previous one.
+        /// Each call aborts the previous channel, which is often faulted on a reconnect, before
+        /// replacing it.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             this.g_valueA = valueA;
             this.g_valueB = valueB;
+
+            if (this.com != null)
+            {
+                ((System.ServiceModel.IClientChannel)this.com).Abort();
+            }
 
             KactusDiscovery.ServiceWrapper<ServiceReference.IAppServerService> wrapper = new KactusDiscovery.ServiceWrapper<ServiceReference.IAppServerService>(valueA, valueB);
             this.com = wrapper.Channel;
