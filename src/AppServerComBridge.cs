@@ -15,8 +15,8 @@ namespace ComServiceBridge
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_server;
+        private string g_service;
 
         
 
@@ -27,7 +27,7 @@ namespace ComServiceBridge
         /// </summary>
         private void InicializaServer()
         {
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_server, g_service);
             // ProgramLogin returns 0 instead of throwing on communication or timeout errors, so a
             // failed reconnect does not stop here. The retry that follows then runs on the new
             // channel.
@@ -44,8 +44,8 @@ namespace ComServiceBridge
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
+            this.g_server = valueA;
+            this.g_service = valueB;
 
             if (this.com != null)
             {
