@@ -70,15 +70,14 @@ namespace ComServiceBridge
         {
             try
             { 
-                object cd;
-                cd = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (cd == null)
+                object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (result == null)
                 {
                     return DBNull.Value;
                 }
                 else
                 {
-                    return cd;
+                    return result;
                 }
             }
             catch (System.ServiceModel.FaultException e)
@@ -88,29 +87,27 @@ namespace ComServiceBridge
             catch (System.ServiceModel.CommunicationException e)
             {
                 InicializaServer();
-                object cd;
-                cd = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (cd == null)
+                object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (result == null)
                 {
                     return DBNull.Value;
                 }
                 else
                 {
-                    return cd;
+                    return result;
                 }
             }
             catch (System.TimeoutException e)
             {
                 InicializaServer();
-                object cd;
-                cd = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (cd == null)
+                object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (result == null)
                 {
                     return DBNull.Value;
                 }
                 else
                 {
-                    return cd;
+                    return result;
                 }
 
             }
@@ -140,12 +137,11 @@ namespace ComServiceBridge
             }
 
             try {
-                object cd;
-                cd = this.com.AS_GetRecords(ProviderName, Count , out RecsOut, Options , CommandText, ref g_object, ref OwnerData);
+                object result = this.com.AS_GetRecords(ProviderName, Count , out RecsOut, Options , CommandText, ref g_object, ref OwnerData);
                 // The caller always gets "" back in Params; any array the service returns through
                 // g_object is not passed back.
                 Params = "";
-                return cd;
+                return result;
             }catch (System.ServiceModel.FaultException e)
             {
                 throw new System.Runtime.InteropServices.COMException(e.Message);
@@ -153,18 +149,16 @@ namespace ComServiceBridge
             catch (System.ServiceModel.CommunicationException e)
             {
                 InicializaServer();
-                object cd;
-                cd = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref g_object, ref OwnerData);
+                object result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref g_object, ref OwnerData);
                 Params = "";
-                return cd;
+                return result;
             }
             catch (System.TimeoutException e)
             {
                 InicializaServer();
-                object cd;
-                cd = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref g_object, ref OwnerData);
+                object result = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref g_object, ref OwnerData);
                 Params = "";
-                return cd;
+                return result;
             }
             catch (Exception e)
             {
@@ -534,25 +528,18 @@ namespace ComServiceBridge
             catch (System.ServiceModel.CommunicationException e)
             {
                 InicializaServer();
-                object[] g_objeto_3;
-                object[] g_objeto_4;
-                int g_i;
-
-                g_objeto_3 = (object[])pDataIN;
-                g_i = com.EjecutarSQL(g_objeto_3, out g_objeto_4, out pStError);
-                pDataOUT = g_objeto_4;
-                return g_i;
+                g_objeto = (object[])pDataIN;
+                i = com.EjecutarSQL(g_objeto, out g_objeto_2, out pStError);
+                pDataOUT = g_objeto_2;
+                return i;
             }
             catch (System.TimeoutException e)
             {
                 InicializaServer();
-                object[] g_objeto_3;
-                object[] g_objeto_4;
-                int g_i;
-                g_objeto_3 = (object[])pDataIN;
-                g_i = com.EjecutarSQL(g_objeto_3, out g_objeto_4, out pStError);
-                pDataOUT = g_objeto_4;
-                return g_i;
+                g_objeto = (object[])pDataIN;
+                i = com.EjecutarSQL(g_objeto, out g_objeto_2, out pStError);
+                pDataOUT = g_objeto_2;
+                return i;
             }
             catch (Exception e)
             {
