@@ -127,8 +127,7 @@ namespace ComServiceBridge
             if (Params is DBNull) Params = "";
             object[] g_object;
 
-            // The DBNull test is redundant here, because DBNull was already replaced by "" above.
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
             {
                 g_object = (object[])Params;
             }else{
