@@ -463,8 +463,7 @@ namespace ComServiceBridge
             try
             {
                 object[] g_objeto = (object[])pDataIN;
-                int i = com.GenerarRMT(g_objeto);
-                return i;
+                return com.GenerarRMT(g_objeto);
             }catch (System.ServiceModel.FaultException e)
             {
                 throw new System.Runtime.InteropServices.COMException(e.Message);
